@@ -18,7 +18,8 @@ namespace SandBox.SN
         // Start is called before the first frame update
         void Start()
         {
-        
+            // The switches as set before play count as unchanged, so the first Update keeps them.
+            oldDebugMode = DebugMode;
         }
 
         // Update is called once per frame
