@@ -66,7 +66,7 @@ namespace UnityEngine
 
         private static List<MonoBehaviour> Behaviours()
         {
-            return objects.ToList().SelectMany(go => go.components.OfType<MonoBehaviour>()).ToList();
+            return objects.SelectMany(go => go.components.OfType<MonoBehaviour>()).ToList();
         }
 
         /// <summary>Each collider on an object with a Rigidbody against every collider not under that object.</summary>
