@@ -30,6 +30,7 @@ public class PlayerController : MonoBehaviour
 
     private bool isMovingVertically;
     private bool isRepairing;
+    private IEnumerator repairRoutine;
 
     private Ladder overlappingLadder;
     private BaseTool overlappingTool;
@@ -182,13 +183,15 @@ public class PlayerController : MonoBehaviour
                 // The same button starts a repair or, while repairing, stops it.
                 if( !isRepairing)
                 {
-                    StartCoroutine(RepairObject());
+                    repairRoutine = RepairObject();
+                    StartCoroutine(repairRoutine);
                 } else
                 {
                     currentRepairObject.StopRepair();
 
-                    StopCoroutine(RepairObject());
+                    StopCoroutine(repairRoutine);
                     isRepairing = false;
+                    _animator.SetBool("fixingThings", false);
                     particles.SetActive(false);
                 }
             }
@@ -216,7 +219,7 @@ public class PlayerController : MonoBehaviour
             {
                 isRepairing = false;
                 _animator.SetBool("fixingThings", false);
-                StopCoroutine(RepairObject());
+                StopCoroutine(repairRoutine);
                 particles.SetActive(false);
             }
         }
@@ -310,7 +313,11 @@ public class PlayerController : MonoBehaviour
         BaseRepairObject repairObj = other.GetComponentInParent<BaseRepairObject>();
         if (repairObj != null)
         {
-            currentRepairObject = null;
+            // As with tools, leaving another repair object does not forget the tracked one.
+            if (currentRepairObject == repairObj)
+            {
+                currentRepairObject = null;
+            }
             Debug.Log("END OVERLAP REPAIR");
             return;
         }

@@ -154,6 +154,26 @@ public class GameTests
     }
 
     [Fact]
+    public void AToolLyingInThePartDoesNotStopTheRepair()
+    {
+        // With a Rigidbody the dropped screwdriver touches the part's trigger too.
+        Object.FindObjectOfType<ToolScrewdriver>().gameObject.AddComponent<Rigidbody>();
+        Example.Play("3 Horizontal=-1");
+        Example.Play("Jump");
+        Example.Play("9 Horizontal=1");
+        Example.Play("Jump");
+        Example.Play("3 Horizontal=-1");
+        Example.Play("Jump");
+        Example.Play("3 Horizontal=1");
+        Example.Play("50");
+        Example.Play("Repair");
+        Example.Play("30");
+
+        Assert.True(hammerPart.isRepaired());
+        Assert.Equal(new BaseRepairObject[] { hammerPart }, gameSystem.repairedObjects);
+    }
+
+    [Fact]
     public void TheWrongToolStartsNothingAndShowsTheOutline()
     {
         Example.Play("3 Horizontal=-1");

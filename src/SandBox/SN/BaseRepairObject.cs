@@ -53,9 +53,9 @@ namespace SandBox.SN
             if (db && db.DebugModeUpdate)
             {
                 Debug.Log("update " + GetType() + " " + GetInstanceID());
-                Debug.Log("Equipped Tool: " + player.equippedTool.GetType() + " " + player.equippedTool.GetInstanceID());
+                Debug.Log("Equipped Tool: " + (player.equippedTool ? player.equippedTool.GetType() + " " + player.equippedTool.GetInstanceID() : "none"));
                 Debug.Log("Needed Tool: " + neededTool.GetType() + " " + GetInstanceID());
-                Debug.Log("could be repaired: " + (neededTool == player.equippedTool.GetType().Name));
+                Debug.Log("could be repaired: " + (player.equippedTool && neededTool == player.equippedTool.GetType().Name));
                 Debug.Log("Can now be Repaired: " + canBeRepaired);
             }
 
@@ -188,7 +188,7 @@ namespace SandBox.SN
             {
                 Debug.Log(GetType() + " " + GetInstanceID() + " collides");
                 Debug.Log("player found: " + (collider.GetComponentInParent<PlayerController>() != null));
-                Debug.Log("correct tool: " + player.equippedTool.GetType().Name + " == " + neededTool);
+                Debug.Log("correct tool: " + (player.equippedTool ? player.equippedTool.GetType().Name : "none") + " == " + neededTool);
             }
 
             PlayerController p = collider.GetComponentInParent<PlayerController>();
@@ -199,7 +199,7 @@ namespace SandBox.SN
                 canBeRepaired = true;
                 ShowProgress();
             }
-            else
+            else if (p != null)
             {
                 canBeRepaired = false;
                 if(meshOutline != null)
@@ -220,7 +220,7 @@ namespace SandBox.SN
             {
                 Debug.Log(GetType() + " " + GetInstanceID() + " collides");
                 Debug.Log("player found: " + (collider.GetComponentInParent<PlayerController>() != null));
-                Debug.Log("correct tool: " + player.equippedTool.GetType().Name + " == " + neededTool);
+                Debug.Log("correct tool: " + (player.equippedTool ? player.equippedTool.GetType().Name : "none") + " == " + neededTool);
             }
 
             if (canBeRepaired && collider.GetComponentInParent<PlayerController>() != null)

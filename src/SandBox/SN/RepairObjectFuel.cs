@@ -105,7 +105,7 @@ namespace SandBox.SN
             {
                 Debug.Log(GetType() + " " + GetInstanceID() + " collides");
                 Debug.Log("player found: " + (collider.GetComponentInParent<PlayerController>() != null));
-                Debug.Log("correct tool: " + player.equippedTool.GetType().Name + " == " + neededTool);
+                Debug.Log("correct tool: " + (player.equippedTool ? player.equippedTool.GetType().Name : "none") + " == " + neededTool);
             }
 
             PlayerController p = collider.GetComponentInParent<PlayerController>();
@@ -114,7 +114,7 @@ namespace SandBox.SN
                 canBeRepaired = true;
                 ShowProgress();
             }
-            else
+            else if (p != null)
             {
                 canBeRepaired = false;
                 if (meshOutline != null)
@@ -134,7 +134,7 @@ namespace SandBox.SN
             {
                 Debug.Log(GetType() + " " + GetInstanceID() + " collides");
                 Debug.Log("player found: " + (collider.GetComponentInParent<PlayerController>() != null));
-                Debug.Log("correct tool: " + player.equippedTool.GetType().Name + " == " + neededTool);
+                Debug.Log("correct tool: " + (player.equippedTool ? player.equippedTool.GetType().Name : "none") + " == " + neededTool);
             }
 
             if (canBeRepaired && collider.GetComponentInParent<PlayerController>() != null)
